@@ -2410,7 +2410,7 @@ public class ChessClassicEngine
                 wKingCastle[1] = true;
                 wKingCastle[0] = true;
                 historyMove = "white-king-c1-e1";
-                historyCastleMove = "black-rook-d1-a1";
+                historyCastleMove = "white-rook-d1-a1";
             }
         }
         else
@@ -2672,7 +2672,7 @@ public class ChessClassicEngine
                 wKingCastle[1] = false;
                 wKingCastle[0] = false;
                 historyMove = "white-king-e1-c1";
-                historyCastleMove = "black-rook-a1-d1";
+                historyCastleMove = "white-rook-a1-d1";
             }
         }
         else

@@ -144,6 +144,7 @@ public class PlayStorage
 				}		
 			}			
 		}
+		if(empt > 0) {innerState += empt.ToString();}
 		
 		innerState += isWhiteTurn ? " w " : " b ";
 		
@@ -242,6 +243,8 @@ public class PlayStorage
 		tw.WriteLine("[Result \"" + result + "\"]");
 		
 		tw.WriteLine(); 
+		// The position after the last move, as a PGN escape line that readers skip.
+		tw.WriteLine("% " + innerState);
 		
 		string str = string.Empty;
 		string res = string.Empty;

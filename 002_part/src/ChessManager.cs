@@ -75,6 +75,14 @@ public class ChessManager : MonoBehaviour
 			GUISettingss.chessEngine.myColor = string.Empty;
 			GUISettingss.chessEngine.Restart();
 		}
+		else if (!GUISettingss.isLoadedMatch && (GUINavegation.gamestate == "RESTART" || GUISettingss.startNewGame))
+		{
+			GUISettingss.chessEngine.isAgainstComputer = 0 == GUISettingss.selectionMode;
+			GUISettingss.chessEngine.myColor = (!GUISettingss.chessEngine.isAgainstComputer) ? string.Empty : ((0 == GUISettingss.colorSelection) ? "computerBlack" : "computerWhite");
+			GUISettingss.chessEngine.Restart();
+		}
+		GUINavegation.gamestate = string.Empty;
+		GUISettingss.startNewGame = false;
 	}
 
 	public virtual void Start()

@@ -7,7 +7,7 @@ public class GUISettingss : MonoBehaviour {
 	public int prevGame = 0;
 	public int prevMode;
 	static public bool startNewGame = true;
-	static public ChessClassicEngine chessEngine;
+	static public ChessClassicEngine chessEngine = new ChessClassicEngine();
 	static public bool useDragDrop = false;
 
 	static public bool isLoadedMatch = false;
@@ -15,10 +15,10 @@ public class GUISettingss : MonoBehaviour {
 	static public float volumeBG = 1.0f;
 	static public float volumeFX = 1.0f;
 	
-	static public UnityScript.Lang.Array playList;
-	static public UnityScript.Lang.Array auxPlayList;
-	static public UnityScript.Lang.Array sanPlayList;
-	static public UnityScript.Lang.Array sanAuxPlayList;
+	static public UnityScript.Lang.Array playList = new UnityScript.Lang.Array();
+	static public UnityScript.Lang.Array auxPlayList = new UnityScript.Lang.Array();
+	static public UnityScript.Lang.Array sanPlayList = new UnityScript.Lang.Array();
+	static public UnityScript.Lang.Array sanAuxPlayList = new UnityScript.Lang.Array();
 	static public string printedList;
 	static public float[] playTimes;
 	
@@ -567,8 +567,6 @@ public class GUISettingss : MonoBehaviour {
 			
 			chessEngine.Restart();
 			
-			// These clear calls and chessEngine need the statics to be set up elsewhere before a
-			// load. A null here throws inside the try and falls into the reset path.
 			auxPlayList.Clear();
 			sanAuxPlayList.Clear();
 			sanPlayList = new UnityScript.Lang.Array((System.Collections.IEnumerable)storage.playlist);

@@ -1,0 +1,132 @@
+// Stand-in of the Unity engine: the application, screen, camera, preferences, log and device.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor,
+		OSXPlayer,
+		WindowsPlayer,
+		OSXWebPlayer,
+		OSXDashboardPlayer,
+		WindowsWebPlayer,
+		IPhonePlayer,
+		Android,
+		LinuxPlayer
+	}
+
+	public static class Application
+	{
+		// The host may set another platform.
+		static public RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+		static public string loadedLevelName { get; internal set; }
+
+		static public string persistentDataPath
+		{
+			get { return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/.config/unity3d/Chess"; }
+		}
+
+		// Replaces the scene after the current frame.
+		static public void LoadLevel(string name)
+		{
+			PlayerLoop.pendingLevel = name;
+		}
+
+		static public void OpenURL(string url)
+		{
+			Console.WriteLine("OpenURL: " + url);
+		}
+	}
+
+	public static class Screen
+	{
+		static public int width { get; private set; }
+		static public int height { get; private set; }
+
+		static Screen()
+		{
+			SetResolution(1280, 800, false);
+		}
+
+		static public void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+		}
+	}
+
+	public class Camera
+	{
+		static public Camera main = new Camera();
+
+		public float aspect
+		{
+			get { return (float)Screen.width / Screen.height; }
+		}
+	}
+
+	// Kept in a small file under persistentDataPath.
+	public static class PlayerPrefs
+	{
+		private static Dictionary<string, string> values;
+
+		private static string FilePath
+		{
+			get { return Application.persistentDataPath + "/PlayerPrefs.txt"; }
+		}
+
+		static public void SetString(string key, string value)
+		{
+			if (values == null)
+			{
+				values = new Dictionary<string, string>();
+				if (File.Exists(FilePath))
+				{
+					foreach (string line in File.ReadAllLines(FilePath))
+					{
+						int at = line.IndexOf('=');
+						if (at > 0) values[line.Substring(0, at)] = line.Substring(at + 1);
+					}
+				}
+			}
+			values[key] = value;
+		}
+
+		static public void Save()
+		{
+			if (values == null) return;
+			Directory.CreateDirectory(Application.persistentDataPath);
+			List<string> lines = new List<string>();
+			foreach (KeyValuePair<string, string> pair in values) lines.Add(pair.Key + "=" + pair.Value);
+			File.WriteAllLines(FilePath, lines.ToArray());
+		}
+	}
+
+	public static class Debug
+	{
+		static public void Log(object message)
+		{
+			Console.WriteLine(message);
+		}
+	}
+
+	public static class SystemInfo
+	{
+		// Derived from the machine's name.
+		static public string deviceUniqueIdentifier
+		{
+			get
+			{
+				using (MD5 md5 = MD5.Create())
+				{
+					return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName))).Replace("-", "").ToLower();
+				}
+			}
+		}
+	}
+}
