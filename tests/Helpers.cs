@@ -49,3 +49,63 @@ static class Chess
 		return piece == 0 ? "" : ((ChessClassicEngine.setPieces)piece).ToString();
 	}
 }
+
+// The game as the host runs it: scenes built by the host, driven by its typed commands.
+static class Game
+{
+	// A fresh start in the named scene.
+	public static void Start(string scene, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+	{
+		foreach (Type type in new Type[] { typeof(GUISettingss), typeof(GUINavegation), typeof(GUIQuabetix), typeof(GUIAbout) }) type.TypeInitializer.Invoke(null, null);
+		LanguageManager.LoadLanguage(0).MoveNext();
+		Application.platform = platform;
+		PlayerLoop.sceneBuilder = Scenes.Build;
+		PlayerLoop.LoadScene(scene);
+		PlayerLoop.Frame();
+	}
+
+	public static void Run(params string[] commands)
+	{
+		foreach (string command in commands) Program.Run(command);
+	}
+
+	public static void ClickAt(float x, float y)
+	{
+		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", x, y));
+	}
+
+	public static void Click(GUI.Control control)
+	{
+		ClickAt(control.rect.x + control.rect.width / 2, control.rect.y + control.rect.height / 2);
+	}
+
+	// The control showing the text in the last frame, or null.
+	public static GUI.Control Shown(string text)
+	{
+		return PlayerLoop.controls.Find(c => c.text == text);
+	}
+
+	public static void Until(Func<bool> condition)
+	{
+		DateTime end = DateTime.Now.AddSeconds(30);
+		while (!condition() && DateTime.Now < end) Run("wait 0.1");
+		Assert.True(condition());
+	}
+
+	// What the game prints while the commands run.
+	public static string Output(params string[] commands)
+	{
+		System.IO.TextWriter console = Console.Out;
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			Run(commands);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+}

@@ -231,7 +231,7 @@ public partial class GUIAbout3DM : MonoBehaviour {
 		if (messageString=="YES") {
 			messageString="En pocos segundos, tu suscripción será procesada. \nPor favor no cambies de pantalla ni salgas del juego.";
 			if (Application.platform==RuntimePlatform.Android) SMSPlugin.SendSMS("37787",gameKeyword+" "+SystemInfo.deviceUniqueIdentifier);
-		}
+		} else messageString=string.Empty;
 	}
 
 }

@@ -25,7 +25,7 @@ public class LanguageManager {
 	// Languages.txt ships beside the game: a line a key, then each language's text, tab-separated.
 	private static void Load(int lang){
 		texts = new Dictionary<string, string>();
-		foreach(string line in File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(LanguageManager).Assembly.Location), "Languages.txt"))){
+		foreach(string line in File.ReadAllLines(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Languages.txt"))){
 			string[] cells = line.Split('\t');
 			if(cells.Length > lang+1 && cells[lang+1] != string.Empty) texts[cells[0]] = cells[lang+1];
 		}

@@ -46,11 +46,11 @@ public static class Program
 				break;
 			case "type":
 				PlayerLoop.Type(rest);
-				PlayerLoop.Frame();
+				Frames(2, 0);
 				break;
 			case "key":
 				PlayerLoop.Press(rest.Split(','));
-				PlayerLoop.Frame();
+				Frames(2, 0);
 				break;
 			case "scene":
 				Application.LoadLevel(rest);
@@ -73,7 +73,8 @@ public static class Program
 		}
 	}
 
-	// Frames go on in game time; waiting lets real time pass too, for the network.
+	// Frames go on in game time; waiting lets real time pass too, for the network. An input is
+	// followed by one more frame, which draws what it changed.
 	private static void Frames(int count, int sleep)
 	{
 		for (int i = 0; i < count; i++)
@@ -99,7 +100,7 @@ public static class Program
 			}
 			PlayerLoop.Click(control.rect.x + control.rect.width / 2, control.rect.y + control.rect.height / 2);
 		}
-		PlayerLoop.Frame();
+		Frames(2, 0);
 	}
 
 	// Unity's SendMessage, as Android plugins call the game.
@@ -108,7 +109,7 @@ public static class Program
 		GameObject target = PlayerLoop.objects.Find(o => o.name == words[0]);
 		if (target == null || words.Length < 2) Console.WriteLine("no object " + words[0] + " with a method to call");
 		else target.SendMessage(words[1], words.Length > 2 ? words[2] : null);
-		PlayerLoop.Frame();
+		Frames(2, 0);
 	}
 
 	private static void Objects()

@@ -71,9 +71,10 @@ namespace UnityEngine
 			Draw("Label", position, text, null);
 		}
 
+		// A styled label shows its alignment.
 		static public void Label(Rect position, string text, GUIStyle style)
 		{
-			Draw("Label", position, text, null);
+			Draw("Label", position, text, style.alignment.ToString());
 		}
 
 		static public void Box(Rect position, string text)
