@@ -85,11 +85,13 @@ static class Game
 		return PlayerLoop.controls.Find(c => c.text == text);
 	}
 
+	// Frames run at the host's pace until the condition holds.
 	public static void Until(Func<bool> condition)
 	{
 		DateTime end = DateTime.Now.AddSeconds(30);
-		while (!condition() && DateTime.Now < end) Run("wait 0.1");
-		Assert.True(condition());
+		bool done;
+		while (!(done = condition()) && DateTime.Now < end) Run("wait 0.02");
+		Assert.True(done);
 	}
 
 	// What the game prints while the commands run.
