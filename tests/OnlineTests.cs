@@ -198,7 +198,7 @@ public class OnlineTests : IDisposable
 		Assert.Equal("bob", GUIQuabetix.opponent);
 		Assert.Equal("bob-alice", GUIQuabetix.gameID);
 		Assert.False(GUISettingss.isMyTurn);
-		Assert.Contains("*CHESS Invitation accepted from alice to bob", bob.Poll());
+		Game.Until(() => bob.Poll().Contains("*CHESS Invitation accepted from alice to bob"));
 	}
 
 	[Fact]

@@ -136,11 +136,15 @@ public class SettingsTests
 
 			File.WriteAllText(StorageTests.folder + "/" + name + ".pgn", "[Event \"Broken\"]\n[Site \"?\"]\n[Date \"?\"]\n[Round \"1\"]\n[White \"A\"]\n[Black \"B\"]\n[Result \"*\"]\n\n1. e4 e4\n");
 			Game.Start("Settings");
-			string output = Game.Output("click Load Match", "click " + name, "click 1 - Broken", "frames 1");
-			Assert.DoesNotContain("Exception", output);
+			Assert.DoesNotContain("Exception", Game.Output("click Load Match", "click " + name, "click 1 - Broken", "frames 1"));
 			Assert.Equal("Settings", Application.loadedLevelName);
 			Assert.Equal("wPawn", GUISettingss.chessEngine.At("e2"));
 			Assert.Equal(0, GUISettingss.sanPlayList.length);
+
+			File.WriteAllText(StorageTests.folder + "/" + name + ".pgn", "[Event \"Unclosed]\n");
+			Game.Start("Settings");
+			Assert.DoesNotContain("Exception", Game.Output("click Load Match", "click " + name, "frames 1"));
+			Assert.Equal(12, PlayerLoop.controls.FindAll(c => c.kind == "SelectionGrid" && c.text == "").Count);
 		}
 		finally
 		{

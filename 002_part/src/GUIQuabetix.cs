@@ -86,8 +86,6 @@ public class GUIQuabetix : MonoBehaviour {
 		if(!string.IsNullOrEmpty(hs_out.error)) print("Error: " + hs_out.error);
 		GUISettingss.disabled = false;
 		loggedin = false;
-		friendslist = new string[0];
-		statuslist = new string[0];
 	}
 
 	public virtual IEnumerator SendMsg(string msg){

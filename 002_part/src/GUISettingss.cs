@@ -542,12 +542,12 @@ public class GUISettingss : MonoBehaviour {
 	public virtual void GetGameList(){
 		try{
 			if(storage == null) storage = new PlayStorage();
-			// If loading fails, the exception is swallowed and gameList keeps its previous value,
-			// or stays null. On the first failure the OnGUI loop then reads Length from null.
+			// If loading fails, the file shows no games.
 			gameList = storage.LoadGameList(nameOfFile);
 			labelLowerLimit2 = gameList.Length*40;
 						
 		}catch(System.Exception){
+			gameList = new string[0];
 		}
 	}
 	
