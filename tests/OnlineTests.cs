@@ -10,6 +10,7 @@ class Room : IDisposable
 {
 	public RoomServer server;
 	public string url;
+	private string accounts = Path.GetTempFileName();
 
 	public Room(double dropSeconds)
 	{
@@ -17,7 +18,6 @@ class Room : IDisposable
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		string accounts = Path.GetTempFileName();
 		File.WriteAllText(accounts, "alice:apple\nbob:banana\nquabetixbot:robot\n");
 		server = new RoomServer(port, accounts, dropSeconds);
 		server.Start();
@@ -28,6 +28,7 @@ class Room : IDisposable
 	public void Dispose()
 	{
 		server.Stop();
+		File.Delete(accounts);
 	}
 }
 
