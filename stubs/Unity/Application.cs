@@ -45,13 +45,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		static public int width { get; private set; }
-		static public int height { get; private set; }
-
-		static Screen()
-		{
-			SetResolution(1280, 800, false);
-		}
+		static public int width { get; private set; } = 1280;
+		static public int height { get; private set; } = 800;
 
 		static public void SetResolution(int width, int height, bool fullscreen)
 		{
@@ -73,37 +68,19 @@ namespace UnityEngine
 	// Kept in a small file under persistentDataPath.
 	public static class PlayerPrefs
 	{
-		private static Dictionary<string, string> values;
-
-		private static string FilePath
-		{
-			get { return Application.persistentDataPath + "/PlayerPrefs.txt"; }
-		}
+		private static Dictionary<string, string> values = new Dictionary<string, string>();
 
 		static public void SetString(string key, string value)
 		{
-			if (values == null)
-			{
-				values = new Dictionary<string, string>();
-				if (File.Exists(FilePath))
-				{
-					foreach (string line in File.ReadAllLines(FilePath))
-					{
-						int at = line.IndexOf('=');
-						if (at > 0) values[line.Substring(0, at)] = line.Substring(at + 1);
-					}
-				}
-			}
 			values[key] = value;
 		}
 
 		static public void Save()
 		{
-			if (values == null) return;
 			Directory.CreateDirectory(Application.persistentDataPath);
 			List<string> lines = new List<string>();
 			foreach (KeyValuePair<string, string> pair in values) lines.Add(pair.Key + "=" + pair.Value);
-			File.WriteAllLines(FilePath, lines.ToArray());
+			File.WriteAllLines(Application.persistentDataPath + "/PlayerPrefs.txt", lines.ToArray());
 		}
 	}
 

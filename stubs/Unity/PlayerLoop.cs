@@ -45,7 +45,10 @@ namespace UnityEngine
 					Call(behaviour, "Start", null);
 				}
 			}
-			Each("Update");
+			foreach (MonoBehaviour behaviour in behaviours.ToArray())
+			{
+				if (behaviour.started && behaviour.enabled && behaviour) Call(behaviour, "Update", null);
+			}
 			foreach (Coroutine coroutine in coroutines.ToArray())
 			{
 				if (coroutines.Contains(coroutine) && coroutine.Ready()) coroutine.Step();
@@ -83,14 +86,6 @@ namespace UnityEngine
 		static public List<GUI.Control> controls
 		{
 			get { return GUI.drawn; }
-		}
-
-		private static void Each(string method)
-		{
-			foreach (MonoBehaviour behaviour in behaviours.ToArray())
-			{
-				if (behaviour.started && behaviour.enabled && behaviour) Call(behaviour, method, null);
-			}
 		}
 
 		// A message to a behaviour; an exception is printed and the frame goes on.
