@@ -83,6 +83,85 @@ public class EngineTests
 		Assert.Equal("y", engine.gameMove[7]);
 		Assert.Equal("n", engine.gameMove[6]);
 		Assert.True(engine.IsStaleMate);
+
+		// Black stalemates white: white's replies are the ones counted.
+		engine = Chess.Position("Ka1 kb3 qc8", "black").Play("c8-c2");
+		Assert.True(engine.IsStaleMate);
+
+		// The only reply is an en passant capture: neither mate nor stalemate.
+		engine = Chess.Position("Kh1 Qb6 Nd3 Pe2 ka8 pd4", "white").Play("e2-e4");
+		Assert.False(engine.IsStaleMate);
+		Assert.Equal(1, engine.possibleMoves);
+	}
+
+	[Fact]
+	public void DeepAnalysisJudgesKingSafetyOnThePositionReached()
+	{
+		// Black's one move is Kg8; after Qb8+ it has only Kh7 left.
+		ChessClassicEngine engine = Chess.Position("Kf5 Qb1 kh8", "white").Play("f5-f6");
+		Assert.Equal(1, engine.possibleMoves);
+		Assert.True(engine.isToSurrender);
+	}
+
+	[Fact]
+	public void CastlingNeedsItsRookAndNoAttackedKingSquare()
+	{
+		ChessClassicEngine engine = Chess.Position("Ke1 Ra1 Rh1 ke8 rf8", "white", "True,True,True");
+		Assert.False(engine.IsDestinationValid("e1", "g1"));
+		Assert.True(engine.IsDestinationValid("e1", "c1"));
+		Assert.False(Chess.Position("Ke1 Ra1 Rh1 ke8 re7", "white", "True,True,True").IsDestinationValid("e1", "c1"));
+		Assert.False(Chess.Position("Ke1 Ra1 ke8 nh1", "white", "True,True,True").IsDestinationValid("e1", "g1"));
+
+		// Black's replies: king d8 d7 e7, O-O-O but not O-O through f8, 10 + 9 rook moves.
+		engine = Chess.Position("Ke1 Rf1 ke8 ra8 rh8", "white", "True,True,True").Play("e1-d1");
+		Assert.Equal(23, engine.possibleMoves);
+	}
+
+	// The computer plays black after white's move.
+	static ChessClassicEngine ComputerReplies(string pieces, string move)
+	{
+		ChessClassicEngine engine = Chess.Position(pieces, "white");
+		engine.isAgainstComputer = true;
+		engine.myColor = "computerBlack";
+		engine.treeDepth = 2;
+		engine.Play(move).CalculateMyMove();
+		Chess.Wait(() => engine.IsFinished);
+		return engine;
+	}
+
+	[Fact]
+	public void ComputerTakesEnPassantOnlyRightAfterADoubleStep()
+	{
+		ChessClassicEngine engine = ComputerReplies("Kh1 Qb6 Nd3 Pe2 ka8 pd4", "e2-e4");
+		Assert.Equal("dxe3", engine.sanMove);
+		Assert.Equal("y", engine.myGameMove[4]);
+		Assert.Equal("white-pawn-e4", engine.captureData);
+		Assert.Equal("bPawn", engine.At("e3"));
+		Assert.Equal("", engine.At("e4"));
+		Assert.Equal(99, engine.Board[0]);
+
+		// A plain capture leaves the pawn behind its target alone.
+		engine = ComputerReplies("Kh1 Qe4 Pe5 Pa2 ka8 pd5", "a2-a4");
+		Assert.Equal("white-queen-e4", engine.captureData);
+		Assert.Equal("n", engine.myGameMove[4]);
+		Assert.Equal("wPawn", engine.At("e5"));
+
+		// A capture from the start rank opens no en passant.
+		engine = ComputerReplies("Kh1 Qe6 ka8 pd7", "h1-g1");
+		Assert.Equal("bPawn", engine.At("e6"));
+		Assert.False(engine.PlayerPassant);
+	}
+
+	[Fact]
+	public void ComputerWithoutAMoveEndsItsSearch()
+	{
+		ChessClassicEngine engine = Chess.Position("Kb6 Qc7 ka8", "white");
+		engine.isAgainstComputer = true;
+		engine.myColor = engine.GameTurn = "computerBlack";
+		engine.CalculateMyMove();
+		Chess.Wait(() => engine.IsFinished);
+		Assert.True(engine.Defeated);
+		Assert.Equal("y", engine.myGameMove[7]);
 	}
 
 	[Fact]
@@ -171,20 +250,26 @@ public class EngineTests
 		Assert.Equal(new string[] { "e2-e4", "e7-e5", "Ng1-f3", "Nb8-c6", "Bf1-b5", "a7-a6", "Bb5-xNc6", "d7-xBc6", "O-O", "Qd8-d4+" }, played);
 		Assert.Equal("wKing", engine.At("g1"));
 		Assert.Equal("bPawn", engine.At("c6"));
+		engine = new ChessClassicEngine();
+		Assert.Equal("e5-xd6", engine.UpdateBoardFromMoves(new string[] { "e4", "a6", "e5", "d5", "exd6" })[4]);
+		Assert.Equal("", engine.At("d5"));
 		Assert.Throws<Exception>(() => new ChessClassicEngine().UpdateBoardFromMoves(new string[] { "e4", "e4" }));
 		Assert.Throws<Exception>(() => new ChessClassicEngine().UpdateBoardFromMoves(new string[] { "Nf4" }));
 	}
 
 	[Fact]
-	public void FiftyIdleMovesDrawUnlessAPawnMoves()
+	public void FiftyIdleMovesEachDrawUnlessAPawnMoves()
 	{
 		ChessClassicEngine engine = new ChessClassicEngine();
-		engine.IdleMoveCounter = 49;
+		engine.IdleMoveCounter = 99;
 		engine.Play("e2-e4");
 		Assert.Equal(0, engine.IdleMoveCounter);
 		Assert.False(engine.IsStaleMate);
 		engine.IdleMoveCounter = 49;
 		engine.Play("g8-f6");
+		Assert.False(engine.IsDraw());
+		engine.IdleMoveCounter = 99;
+		engine.Play("g1-f3");
 		Assert.True(engine.IsDraw());
 		Assert.Equal("y", engine.gameMove[7]);
 	}

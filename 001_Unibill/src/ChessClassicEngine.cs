@@ -552,7 +552,7 @@ public class ChessClassicEngine
                 checkedSquare = kingPosition;
             }
             gameMove[5] = inCheck ? "y" : "n";
-            rootNode = new TreeNode();
+            rootNode = new TreeNode(null, 0, 0, 0, passantSquare, false, false);
             rootNode.IsCheckNode = inCheck;
             rootNode.MoveTo = 0;
             rootNode.MoveFrom = 0;
@@ -576,6 +576,8 @@ public class ChessClassicEngine
             checkForCheck = true;
             // Starts above any real count so that any shorter reply line lowers it.
             int numberOfPlays = 10;
+            // The mover stands in for the computer, so level 1 lists the other side's replies.
+            myColor = board[playerTo] < 0 ? "computerBlack" : "computerWhite";
             if (inCheck)
             {
                 if (board[playerTo] < 0)
@@ -591,7 +593,7 @@ public class ChessClassicEngine
                 checkedSquare = kingPosition;
             }
             gameMove[5] = inCheck ? "y" : "n";
-            rootNode = new TreeNode();
+            rootNode = new TreeNode(null, 0, 0, 0, passantSquare, false, false);
             rootNode.IsCheckNode = inCheck;
             rootNode.MoveTo = 0;
             rootNode.MoveFrom = 0;
@@ -773,6 +775,7 @@ public class ChessClassicEngine
             isToSurrender = false;
             checkForCheck = true;
             int numberOfPlays = 10;
+            myColor = board[promotedPos] < 0 ? "computerBlack" : "computerWhite";
             if (inCheck)
             {
                 if (board[promotedPos] < 0)
@@ -904,6 +907,7 @@ public class ChessClassicEngine
         int alpha = -1000000;
         int beta = 1000000;
         iPromote = string.Empty;
+        myGameMove = new string[10];
         // The root carries the live en-passant square and check flag, so the generated moves
         // respect them.
         rootNode = new TreeNode(null, 0, 0, 0, passantSquare, false, inCheck);
@@ -931,7 +935,6 @@ public class ChessClassicEngine
             {
                 idleMoveCounter++;
                 checkedSquare = string.Empty;
-                myGameMove = new string[10];
                 // The capture must be recorded before GetMoveToPlay and UpdateBoardState overwrite
                 // the target square.
                 if (board[playerMove.MoveTo] != 0)
@@ -999,25 +1002,26 @@ public class ChessClassicEngine
                 if (myGameMove[3] != "n")
                     sanMove += "x";
                 sanMove += moveTo;
-                // Replays the chosen node onto the real board, including the rook for castling.
+                // Replays the chosen node onto the real board, including the rook for castling and
+                // the pawn taken en passant.
                 UpdateBoardState(ref board, playerMove);
 
-                // As in UpdateMoveInternal, a diagonal pawn move onto an empty square behind the
-                // opponent's double-stepped pawn removes that pawn.
+                // As in UpdateMoveInternal, an en passant capture is recorded. The pawn it takes,
+                // of the capturer's opposite colour, is already off the board.
                 if (playerPassant)
                 {
-                    if ((board[playerMove.MoveTo] > 10) && (board[playerMove.MoveTo] < 20) && (board[playerMove.MoveTo + 10] < -10) && (board[playerMove.MoveTo + 10] > -20))
+                    if ((board[playerMove.MoveTo] > 10) && (board[playerMove.MoveTo] < 20) && playerMove.IsPassantCapture)
                     {
-                        WriteCapturedPiece(board[playerMove.MoveTo + 10], playerMove.MoveTo + 10);
+                        WriteCapturedPiece((sbyte)-board[playerMove.MoveTo], playerMove.MoveTo + 10);
                         idleMoveCounter = 0;
                         board[playerMove.MoveTo + 10] = 0;
                         myGameMove[4] = "y";
                         sanMove = moveFrom[0] + "x" + moveTo;
                     }
                     else if ((board[playerMove.MoveTo] < -10) && (board[playerMove.MoveTo] > -20) 
-                             && (board[playerMove.MoveTo - 10] > 10) && (board[playerMove.MoveTo - 10] < 20))
+                             && playerMove.IsPassantCapture)
                     {
-                        WriteCapturedPiece(board[playerMove.MoveTo - 10], playerMove.MoveTo - 10);
+                        WriteCapturedPiece((sbyte)-board[playerMove.MoveTo], playerMove.MoveTo - 10);
                         idleMoveCounter = 0;
                         board[playerMove.MoveTo - 10] = 0;
                         myGameMove[4] = "y";
@@ -1247,6 +1251,8 @@ public class ChessClassicEngine
         {
             for (evalIter = 0; evalIter < blackPawnMoves.Length; evalIter++)
             {
+                pawnIsPassant = 0;
+                isPawnCapturePassant = false;
                 // For black this is true for all rows up to 3. The two-step is only taken when
                 // both squares ahead are empty.
                 if (piecePos - 30 < 10)
@@ -1279,7 +1285,7 @@ public class ChessClassicEngine
                         && (node.SqPassant != 0)
                         && (piecePos > 60))
                 {
-                    if ((piecePos + 1 == node.SqPassant) || (piecePos - 1 == node.SqPassant))
+                    if (piecePos + blackPawnMoves[evalIter] - 10 == node.SqPassant)
                     {
                         isValidMovePiece = true;
                         isPawnCapturePassant = true;
@@ -1292,8 +1298,8 @@ public class ChessClassicEngine
                 {
                     if (isValidMovePiece)
                     {
-                        // The test is made against the live board, not the path board.
-                        auxBoard = (sbyte[])board.Clone();
+                        // The test is made on the path board with this move played.
+                        auxBoard = (sbyte[])boardState.Clone();
                         auxBoard[piecePos + blackPawnMoves[evalIter]] = auxBoard[piecePos];
                         auxBoard[piecePos] = 0;
                         nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, bKing)); //valid move is actually invalid since opponent can take our king
@@ -1308,7 +1314,7 @@ public class ChessClassicEngine
                 // and the move is still added.
                 if ((level == 2) && checkForCheck)
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[piecePos + blackPawnMoves[evalIter]] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, wKing));
@@ -1325,6 +1331,8 @@ public class ChessClassicEngine
         {
             for (evalIter = 0; evalIter < whitePawnMoves.Length; evalIter++)
             {
+                pawnIsPassant = 0;
+                isPawnCapturePassant = false;
                 // White may double-step only from rank 2 (indexes 81 to 88).
                 if ((piecePos - 80 < 10) && (piecePos - 80 > 0))
                 {
@@ -1354,7 +1362,7 @@ public class ChessClassicEngine
                         && (node.SqPassant != 0)
                         && (piecePos < 60))
                 {
-                    if ((piecePos + 1 == node.SqPassant) || (piecePos - 1 == node.SqPassant))
+                    if (piecePos + whitePawnMoves[evalIter] + 10 == node.SqPassant)
                     {
                         isValidMovePiece = true;
                         isPawnCapturePassant = true;
@@ -1365,7 +1373,7 @@ public class ChessClassicEngine
                 {
                     if (isValidMovePiece)
                     {
-                        auxBoard = (sbyte[])board.Clone();
+                        auxBoard = (sbyte[])boardState.Clone();
                         auxBoard[piecePos + whitePawnMoves[evalIter]] = auxBoard[piecePos];
                         auxBoard[piecePos] = 0;
                         nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, wKing)); //valid move is actually invalid since opponent can take our king
@@ -1378,7 +1386,7 @@ public class ChessClassicEngine
 
                 if ((level == 2) && checkForCheck)
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[piecePos + whitePawnMoves[evalIter]] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, bKing));
@@ -1412,7 +1420,7 @@ public class ChessClassicEngine
             {
                 if (node.IsCheckNode || ((level % 2) == 1)) // previous player in check or search is in uneven depth
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[piecePos + knightMoves[evalIter]] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? bKing : wKing)); //valid move is actually invalid since opponent can take our king
@@ -1423,7 +1431,7 @@ public class ChessClassicEngine
                 }
                 if ((level == 2) && checkForCheck)
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[piecePos + knightMoves[evalIter]] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? wKing : bKing));
@@ -1461,7 +1469,7 @@ public class ChessClassicEngine
                 if (node.IsCheckNode || ((level % 2) == 1)) // previous player in check or search is in uneven depth
                 {
 
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[evalIter2] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? bKing : wKing)); //valid move is actually invalid since opponent can take our king
@@ -1484,7 +1492,7 @@ public class ChessClassicEngine
                 }
                 if ((level == 2) && checkForCheck)
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[evalIter2] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? wKing : bKing));
@@ -1525,7 +1533,7 @@ public class ChessClassicEngine
 
                 if (node.IsCheckNode || ((level % 2) == 1)) // previous player in check or search is in uneven depth
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[evalIter2] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? bKing : wKing)); //valid move is actually invalid since opponent can take our king
@@ -1544,7 +1552,7 @@ public class ChessClassicEngine
                 }
                 if ((level == 2) && checkForCheck)
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[evalIter2] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? wKing : bKing));
@@ -1583,7 +1591,7 @@ public class ChessClassicEngine
 
                 if (node.IsCheckNode || ((level % 2) == 1)) // previous player in check or search is in uneven depth
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[evalIter2] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? bKing : wKing)); //valid move is actually invalid since opponent can take our king
@@ -1602,7 +1610,7 @@ public class ChessClassicEngine
                 }
                 if ((level == 2) && checkForCheck)
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[evalIter2] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? wKing : bKing));
@@ -1639,7 +1647,7 @@ public class ChessClassicEngine
             {
                 if (node.IsCheckNode || ((level % 2) == 1)) // previous player in check or search is in uneven depth
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[piecePos + kingMoves[evalIter]] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? bKing : wKing)); //valid move is actually invalid since opponent can take our king
@@ -1650,7 +1658,7 @@ public class ChessClassicEngine
                 }
                 if ((level == 2) && checkForCheck)
                 {
-                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard = (sbyte[])boardState.Clone();
                     auxBoard[piecePos + kingMoves[evalIter]] = auxBoard[piecePos];
                     auxBoard[piecePos] = 0;
                     nodeInCheck = IsCheckMove(ref auxBoard, Array.IndexOf(auxBoard, (piece < 0) ? wKing : bKing));
@@ -1658,23 +1666,23 @@ public class ChessClassicEngine
                 //Castling
                 if ((piece > 0) && (piecePos == 95) && wKingCastle[1] && !node.IsCheckNode) // white king
                 {
-                    if ((boardState[96] == 0) && (boardState[97] == 0) && (boardState[98] == 42) && wKingCastle[2])
+                    if ((kingMoves[evalIter] == 2) && (boardState[96] == 0) && (boardState[97] == 0) && (boardState[98] == 42) && wKingCastle[2] && !IsCastlePathAttacked(boardState, piecePos, 1))
                     {
                         // TreeNode arguments here: king from, king to, rook from, rook to.
                         node.Children.Add(new TreeNode(node, level, piecePos, 97, 98, 96, nodeInCheck));
                     }
-                    else if ((boardState[94] == 0) && (boardState[93] == 0) && (boardState[92] == 0) && (boardState[91] == 41) && wKingCastle[0])
+                    else if ((kingMoves[evalIter] == -2) && (boardState[94] == 0) && (boardState[93] == 0) && (boardState[92] == 0) && (boardState[91] == 41) && wKingCastle[0] && !IsCastlePathAttacked(boardState, piecePos, -1))
                     {
                         node.Children.Add(new TreeNode(node, level, piecePos, 93, 91, 94, nodeInCheck));
                     }
                 }
                 if ((piece < 0) && (piecePos == 25) && bKingCastle[1] && !node.IsCheckNode) // black king
                 {
-                    if ((boardState[26] == 0) && (boardState[27] == 0) && (boardState[28] == -42) && bKingCastle[2])
+                    if ((kingMoves[evalIter] == 2) && (boardState[26] == 0) && (boardState[27] == 0) && (boardState[28] == -42) && bKingCastle[2] && !IsCastlePathAttacked(boardState, piecePos, 1))
                     {
                         node.Children.Add(new TreeNode(node, level, piecePos, 27, 28, 26, nodeInCheck));
                     }
-                    else if ((boardState[24] == 0) && (boardState[23] == 0) && (boardState[22] == 0) && (boardState[21] == -41) && bKingCastle[0])
+                    else if ((kingMoves[evalIter] == -2) && (boardState[24] == 0) && (boardState[23] == 0) && (boardState[22] == 0) && (boardState[21] == -41) && bKingCastle[0] && !IsCastlePathAttacked(boardState, piecePos, -1))
                     {
                         node.Children.Add(new TreeNode(node, level, piecePos, 23, 21, 24, nodeInCheck));
                     }
@@ -1690,6 +1698,18 @@ public class ChessClassicEngine
             }
         }
         return true;
+    }
+
+    /// <summary>
+    /// True if the king on kingPos is attacked there or on the square next to it that castling
+    /// passes.
+    /// </summary>
+    private bool IsCastlePathAttacked(sbyte[] boardState, int kingPos, int step)
+    {
+        auxBoard = (sbyte[])boardState.Clone();
+        auxBoard[kingPos + step] = auxBoard[kingPos];
+        auxBoard[kingPos] = 0;
+        return IsCheckMove(ref boardState, kingPos) || IsCheckMove(ref auxBoard, kingPos + step);
     }
     #endregion
 
@@ -1779,8 +1799,8 @@ public class ChessClassicEngine
         // Applies every move on the path from the root to the node onto the board given, oldest
         // first.
         tmpNode = node;
-        // Two stack entries per move, plus two more for each castling rook. The root is not
-        // counted.
+        // Two stack entries per move, plus two more for each castling rook or pawn taken en
+        // passant. The root is not counted.
         updateBSCounter = node.Level * 2;
         moveHistory = new Stack<sbyte>(node.Level * 2);
         while (tmpNode.ParentNode != null)
@@ -1795,6 +1815,13 @@ public class ChessClassicEngine
                 moveHistory.Push(tmpNode.CastleFrom);
                 updateBSCounter += 2;
             }
+            // En passant adds a pair from and to the taken pawn's square, which empties it.
+            if (tmpNode.IsPassantCapture)
+            {
+                moveHistory.Push(tmpNode.ParentNode.SqPassant);
+                moveHistory.Push(tmpNode.ParentNode.SqPassant);
+                updateBSCounter += 2;
+            }
             tmpNode = tmpNode.ParentNode;
         }
         updateBSFrom = 0;
@@ -1805,11 +1832,6 @@ public class ChessClassicEngine
             updateBSTo = moveHistory.Pop();
             board[updateBSTo] = board[updateBSFrom];
             board[updateBSFrom] = 0;
-            // En passant removes the pawn on the parent's landing square.
-            if (node.IsPassantCapture)
-            {
-                board[node.ParentNode.MoveTo] = 0;
-            }
             updateBSCounter -= 2;
         }
         moveHistory = null;
@@ -3248,27 +3270,28 @@ public class ChessClassicEngine
                     if (pType > 0) //white
                     {
                         // Queen-side castling needs the king and a-rook unmoved and c, d and b
-                        // empty: playerTo, playerTo + 1 and playerTo - 1.
+                        // empty: playerTo, playerTo + 1 and playerTo - 1. The rook must still
+                        // stand on its square, and the king may not be in check or pass one.
                         if ((kingMoves[evalIter] == -2) &&
-                            (wKingCastle[1] && wKingCastle[0] && board[playerTo] == 0 && board[playerTo + 1] == 0 && board[playerTo - 1] == 0))
+                            (wKingCastle[1] && wKingCastle[0] && board[playerTo] == 0 && board[playerTo + 1] == 0 && board[playerTo - 1] == 0 && board[playerTo - 2] == 41))
                         {
-                            playIsValid = true;
+                            playIsValid = !IsCastlePathAttacked(board, playerFrom, -1);
                         }
-                        else if ((kingMoves[evalIter] == 2) && (wKingCastle[1] && wKingCastle[2] && board[playerTo] == 0 && board[playerTo - 1] == 0))
+                        else if ((kingMoves[evalIter] == 2) && (wKingCastle[1] && wKingCastle[2] && board[playerTo] == 0 && board[playerTo - 1] == 0 && board[playerTo + 1] == 42))
                         {
-                            playIsValid = true;
+                            playIsValid = !IsCastlePathAttacked(board, playerFrom, 1);
                         }
                     }
                     else if (pType < 0) //black
                     {
                         if ((kingMoves[evalIter] == -2) &&
-                            (bKingCastle[1] && bKingCastle[0] && board[playerTo] == 0 && board[playerTo + 1] == 0 && board[playerTo - 1] == 0))
+                            (bKingCastle[1] && bKingCastle[0] && board[playerTo] == 0 && board[playerTo + 1] == 0 && board[playerTo - 1] == 0 && board[playerTo - 2] == -41))
                         {
-                            playIsValid = true;
+                            playIsValid = !IsCastlePathAttacked(board, playerFrom, -1);
                         }
-                        else if ((kingMoves[evalIter] == 2) && (bKingCastle[1] && bKingCastle[2] && board[playerTo] == 0 && board[playerTo - 1] == 0))
+                        else if ((kingMoves[evalIter] == 2) && (bKingCastle[1] && bKingCastle[2] && board[playerTo] == 0 && board[playerTo - 1] == 0 && board[playerTo + 1] == -42))
                         {
-                            playIsValid = true;
+                            playIsValid = !IsCastlePathAttacked(board, playerFrom, 1);
                         }
                     }
 
@@ -3450,6 +3473,8 @@ public class ChessClassicEngine
             }
             else
             {
+                passantSquare = Convert.ToSByte(inPassant);
+                playerPassant = passantSquare != 0;
                 playerCheck = isCheck;
                 inCheck = isCheck;
                 myColor = turn == "white" ? "computerBlack" : "computerWhite";
@@ -3538,6 +3563,8 @@ public class ChessClassicEngine
         string tmpSan = string.Empty;
         bool isEPCapture = false;
         bool isCapture = false;
+        // The square of a pawn that just made a double step, as the next move sees it.
+        sbyte sqPassant = 0;
         internalTreeDepth = 4;
         string removedPiece = string.Empty;
         for (int sanLength = 0; sanLength < sanMoves.Length; sanLength++)
@@ -3665,7 +3692,7 @@ public class ChessClassicEngine
                     sanIter--;
                 }
                 // check for collision (to identify disambiguation)
-                rootNode = new TreeNode();
+                rootNode = new TreeNode(null, 0, 0, 0, sqPassant, false, false);
                 rootNode.IsCheckNode = false;
                 rootNode.MoveTo = 0;
                 rootNode.MoveFrom = 0;
@@ -3695,6 +3722,9 @@ public class ChessClassicEngine
                                     //update board
                                     board[rootNode.Children[nodeI].MoveTo] = board[rootNode.Children[nodeI].MoveFrom];
                                     board[rootNode.Children[nodeI].MoveFrom] = 0;
+                                    if (rootNode.Children[nodeI].IsPassantCapture)
+                                        board[sqPassant] = 0;
+                                    sqPassant = rootNode.Children[nodeI].SqPassant;
                                     //output
                                     tmpSan = moveForward!='P'?moveForward.ToString():string.Empty;
                                     tmpSan += (char)(96 + (rootNode.Children[nodeI].MoveFrom % 10));
@@ -3852,11 +3882,11 @@ public class ChessClassicEngine
     }
 
     /// <summary>
-    /// 50 idle half-moves by this counter count as a draw.
+    /// 100 idle half-moves by this counter, fifty by each side, count as a draw.
     /// </summary>
     public bool IsDraw()
     {
-        return idleMoveCounter >= 50;
+        return idleMoveCounter >= 100;
     }
 
     public int IdleMoveCounter

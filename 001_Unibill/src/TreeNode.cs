@@ -178,7 +178,6 @@ public class TreeNode
 	
 	~TreeNode()
 	{
-		children.Clear();
 		children = null;
 		
 		parentNode = null;

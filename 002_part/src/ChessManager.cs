@@ -376,7 +376,7 @@ public class ChessManager : MonoBehaviour
 	{
 		while (GUIQuabetix.loggedin)
 		{
-			StartCoroutine_Auto(Beam());
+			yield return StartCoroutine_Auto(Beam());
 			yield return new WaitForSeconds((float)2);
 		}
 	}

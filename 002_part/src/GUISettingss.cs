@@ -576,6 +576,7 @@ public class GUISettingss : MonoBehaviour {
 			chessEngine.GameTurn = ((sanPlayList.length)%2 !=0) ? "black" : "white";
 			
 			playTimes = new float[2];
+			isLoadedMatch = true;
 			
 			//Start game
 			Application.LoadLevel("Game");
@@ -593,7 +594,6 @@ public class GUISettingss : MonoBehaviour {
 			round = 1;
 		}
 		
-		isLoadedMatch = true;
 		isLoading = false;
 	}
 	

@@ -214,6 +214,7 @@ namespace UnityEngine
 			}
 			WWW www = waitFor as WWW;
 			if (www != null) return www.isDone;
+			if (waitFor is Coroutine) return !PlayerLoop.coroutines.Contains((Coroutine)waitFor);
 			if (waitFor is WaitForSeconds) return Time.time >= until;
 			return Time.frameCount > frame;
 		}
