@@ -94,39 +94,25 @@ public class ChessManager : MonoBehaviour
 		disconncounter = 0;
 		mySet = chessRepo.GetChessSet(GUISettingss.selectionSet);
 		myGhostSet = chessRepo.GetGhostSet(GUISettingss.selectionSet);
-		GameObject[] array = chessRepo.GetChessSet(GUISettingss.selectionBoard);
-		GameObject gameObject = (GameObject)Instantiate(array[0], Vector3.zero, Quaternion.identity);
-		Quaternion quaternion = gameObject.transform.rotation;
-		Vector3 eulerAngles;
-		float y;
-		Quaternion quaternion2;
-		eulerAngles = quaternion.eulerAngles;
-		eulerAngles.y = (y = (float)180);
-		quaternion.eulerAngles = eulerAngles;
-		gameObject.transform.rotation = (quaternion2 = quaternion);
-		GameObject gameObject2 = null;
-		Vector3 vector = Vector3.zero;
-		for
-		(
-			iterI = 0;
-			iterI < 8;
-			iterI = ++iterI
-		)
+		GameObject board = (GameObject)Instantiate(chessRepo.GetChessSet(GUISettingss.selectionBoard)[(int)ChessClassicEngine.setPieces.board], Vector3.zero, Quaternion.identity);
+		Quaternion rotation = board.transform.rotation;
+		Vector3 eulerAngles = rotation.eulerAngles;
+		eulerAngles.y = 180;
+		rotation.eulerAngles = eulerAngles;
+		board.transform.rotation = rotation;
+		GameObject boardSquare = null;
+		Vector3 position = Vector3.zero;
+		for (iterI = 0; iterI < 8; iterI++)
 		{
-			for
-			(
-				iterJ = 0;
-				iterJ < 8;
-				iterJ = ++iterJ
-			)
+			for (iterJ = 0; iterJ < 8; iterJ++)
 			{
-				vector.x = -4.9f + 1.400f * (float)iterJ;
-				vector.z = -4.9f + 1.400f * (float)iterI;
-				vector.y = 0.03f;
-				gameObject2 = (GameObject)Instantiate((!GUISettingss.useDragDrop) ? ((UnityEngine.Object)squareSel) : ((UnityEngine.Object)square), vector, Quaternion.identity);
-				(gameObject2).name = lettersCood[iterJ] + (iterI + 1).ToString();
-				(gameObject2).transform.parent = transform;
-				CreatePieceAt((gameObject2).name, GUISettingss.chessEngine.GetPieceAt(iterJ, iterI));
+				position.x = -4.9f + 1.4f * iterJ;
+				position.z = -4.9f + 1.4f * iterI;
+				position.y = 0.03f;
+				boardSquare = (GameObject)Instantiate((!GUISettingss.useDragDrop) ? squareSel : square, position, Quaternion.identity);
+				boardSquare.name = lettersCood[iterJ] + (iterI + 1).ToString();
+				boardSquare.transform.parent = transform;
+				CreatePieceAt(boardSquare.name, GUISettingss.chessEngine.GetPieceAt(iterJ, iterI));
 			}
 		}
 		GUISettingss.gameReady = true;
@@ -165,7 +151,7 @@ public class ChessManager : MonoBehaviour
 	{
 		if (!GUISettingss.chessEngine.restorePiece.Equals(string.Empty))
 		{
-			restoreData = GUISettingss.chessEngine.restorePiece.Split(new char[] { "-"[0] });
+			restoreData = GUISettingss.chessEngine.restorePiece.Split('-');
 			restoreIndex = ((!restoreData[0].Equals("white")) ? 6 : 0);
 			if (restoreData[1].Equals("pawn"))
 			{
@@ -192,8 +178,8 @@ public class ChessManager : MonoBehaviour
 		}
 		if (!GUISettingss.chessEngine.restorePawnPiece.Equals(string.Empty))
 		{
-			restorePData = GUISettingss.chessEngine.restorePawnPiece.Split(new char[] { "-"[0] });
-			restorePIndex = ((!restorePData[0].Equals("white")) ? 7 : 1);
+			restorePData = GUISettingss.chessEngine.restorePawnPiece.Split('-');
+			restorePIndex = (int)((!restorePData[0].Equals("white")) ? ChessClassicEngine.setPieces.bPawn : ChessClassicEngine.setPieces.wPawn);
 			objPiece = (GameObject)Instantiate(mySet[restorePIndex], myTransform.Find(restorePData[2]).position, Quaternion.identity);
 			GUISettingss.chessEngine.restorePawnPiece = string.Empty;
 		}
@@ -235,19 +221,19 @@ public class ChessManager : MonoBehaviour
 		UnityEngine.Object.Destroy(promotedPiece);
 		if (newPiece.Equals("rook"))
 		{
-			objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 8 : 2], myTransform.Find(promotedSq).position, Quaternion.identity);
+			objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.bRook : ChessClassicEngine.setPieces.wRook)], myTransform.Find(promotedSq).position, Quaternion.identity);
 		}
 		else if (newPiece.Equals("knight"))
 		{
-			objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 9 : 3], myTransform.Find(promotedSq).position, Quaternion.identity);
+			objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.bKnight : ChessClassicEngine.setPieces.wKnight)], myTransform.Find(promotedSq).position, Quaternion.identity);
 		}
 		else if (newPiece.Equals("bishop"))
 		{
-			objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 10 : 4], myTransform.Find(promotedSq).position, Quaternion.identity);
+			objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.bBishop : ChessClassicEngine.setPieces.wBishop)], myTransform.Find(promotedSq).position, Quaternion.identity);
 		}
 		else if (newPiece.Equals("queen"))
 		{
-			objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 11 : 5], myTransform.Find(promotedSq).position, Quaternion.identity);
+			objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.bQueen : ChessClassicEngine.setPieces.wQueen)], myTransform.Find(promotedSq).position, Quaternion.identity);
 		}
 		GUISettingss.chessEngine.PromotePlayerPawn(promotedSq + "-" + newPiece);
 		promotedSq = string.Empty;
@@ -267,36 +253,36 @@ public class ChessManager : MonoBehaviour
 		{
 			if (newPiece.Equals("rook"))
 			{
-				objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 2 : 8], myTransform.Find(promotedSq).position, Quaternion.identity);
+				objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.wRook : ChessClassicEngine.setPieces.bRook)], myTransform.Find(promotedSq).position, Quaternion.identity);
 			}
 			else if (newPiece.Equals("knight"))
 			{
-				objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 3 : 9], myTransform.Find(promotedSq).position, Quaternion.identity);
+				objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.wKnight : ChessClassicEngine.setPieces.bKnight)], myTransform.Find(promotedSq).position, Quaternion.identity);
 			}
 			else if (newPiece.Equals("bishop"))
 			{
-				objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 4 : 10], myTransform.Find(promotedSq).position, Quaternion.identity);
+				objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.wBishop : ChessClassicEngine.setPieces.bBishop)], myTransform.Find(promotedSq).position, Quaternion.identity);
 			}
 			else if (newPiece.Equals("queen"))
 			{
-				objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 5 : 11], myTransform.Find(promotedSq).position, Quaternion.identity);
+				objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.wQueen : ChessClassicEngine.setPieces.bQueen)], myTransform.Find(promotedSq).position, Quaternion.identity);
 			}
 		}
 		else if (newPiece.Equals("rook"))
 		{
-			objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 8 : 2], myTransform.Find(promotedSq).position, Quaternion.identity);
+			objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.bRook : ChessClassicEngine.setPieces.wRook)], myTransform.Find(promotedSq).position, Quaternion.identity);
 		}
 		else if (newPiece.Equals("knight"))
 		{
-			objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 9 : 3], myTransform.Find(promotedSq).position, Quaternion.identity);
+			objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.bKnight : ChessClassicEngine.setPieces.wKnight)], myTransform.Find(promotedSq).position, Quaternion.identity);
 		}
 		else if (newPiece.Equals("bishop"))
 		{
-			objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 10 : 4], myTransform.Find(promotedSq).position, Quaternion.identity);
+			objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.bBishop : ChessClassicEngine.setPieces.wBishop)], myTransform.Find(promotedSq).position, Quaternion.identity);
 		}
 		else if (newPiece.Equals("queen"))
 		{
-			objPiece = (GameObject)Instantiate(mySet[(!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? 11 : 5], myTransform.Find(promotedSq).position, Quaternion.identity);
+			objPiece = (GameObject)Instantiate(mySet[(int)((!GUISettingss.chessEngine.GameTurn.Contains("hite")) ? ChessClassicEngine.setPieces.bQueen : ChessClassicEngine.setPieces.wQueen)], myTransform.Find(promotedSq).position, Quaternion.identity);
 		}
 		GUISettingss.chessEngine.PromotePlayerPawn(promotedSq + "-" + newPiece);
 		promotedSq = string.Empty;
@@ -306,13 +292,13 @@ public class ChessManager : MonoBehaviour
 	{
 		if (GUISettingss.replayPiece)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object)GUISettingss.replayPiece);
+			UnityEngine.Object.Destroy(GUISettingss.replayPiece);
 		}
 		if (GUISettingss.replayCastlePiece)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object)GUISettingss.replayCastlePiece);
+			UnityEngine.Object.Destroy(GUISettingss.replayCastlePiece);
 		}
-		replayData = strPlay.Split(new char[] { "-"[0] });
+		replayData = strPlay.Split('-');
 		if (replayData.Length < 4)
 		{
 			return;
@@ -351,7 +337,7 @@ public class ChessManager : MonoBehaviour
 
 	public virtual IEnumerator StartComputer()
 	{
-		yield return new WaitForSeconds((float)1);
+		yield return new WaitForSeconds(1);
 		GUISettingss.chessEngine.CalculateMyMove();
 	}
 
@@ -359,8 +345,8 @@ public class ChessManager : MonoBehaviour
 	{
 		if (Application.platform == RuntimePlatform.OSXDashboardPlayer || Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXWebPlayer)
 		{
-			System.Diagnostics.Process.Start("say", "[[volm " + (GUISettingss.volumeFX * 0.500f) + "]]" + s);
-			yield return new WaitForSeconds((float)2);
+			System.Diagnostics.Process.Start("say", "[[volm " + (GUISettingss.volumeFX * 0.5f) + "]]" + s);
+			yield return new WaitForSeconds(2);
 		}
 	}
 
@@ -377,7 +363,7 @@ public class ChessManager : MonoBehaviour
 		while (GUIQuabetix.loggedin)
 		{
 			yield return StartCoroutine_Auto(Beam());
-			yield return new WaitForSeconds((float)2);
+			yield return new WaitForSeconds(2);
 		}
 	}
 
@@ -387,15 +373,15 @@ public class ChessManager : MonoBehaviour
 		form.AddField("ajx_user", GUIQuabetix.userid);
 		form.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
 		form.AddField("ajx_last", GUIQuabetix.lastID);
-		form.AddField("ajx_zone", (int)0);
-		form.AddField("rnd", (int)36843314);
+		form.AddField("ajx_zone", 0);
+		form.AddField("rnd", 36843314);
 		WWW hs_get = new WWW(GUIQuabetix.servername + "aroom.php", form);
 		yield return hs_get;
 		if (!string.IsNullOrEmpty(hs_get.error))
 		{
 			GUINavegation.chatLog = GUINavegation.chatLog + "\n" + "Game Room Error: " + hs_get.error;
 			GUINavegation.showchat = true;
-			yield return new WaitForSeconds((float)2);
+			yield return new WaitForSeconds(2);
 			GUIQuabetix.invited = string.Empty;
 			GUIQuabetix.invitedby = string.Empty;
 			StartCoroutine_Auto(Logout());
@@ -407,32 +393,29 @@ public class ChessManager : MonoBehaviour
 		else
 		{
 			userslist = hs_get.text;
-			GUIQuabetix.lastID = userslist.Substring((int)0, userslist.IndexOf("^"));
+			GUIQuabetix.lastID = userslist.Substring(0, userslist.IndexOf("^"));
 			userslist = userslist.Substring(userslist.IndexOf("^") + 1);
-			mssglist = userslist.Substring((int)0, userslist.IndexOf("^")) + "|";
+			mssglist = userslist.Substring(0, userslist.IndexOf("^")) + "|";
 			userslist = userslist.Substring(userslist.IndexOf("^") + 1) + "|";
 			friendsHelper = new UnityScript.Lang.Array();
 			while (1 < userslist.Length)
 			{
-				if (userslist.Substring((int)0, userslist.IndexOf("*")).ToLower().IndexOf("quabetix") < 0)
+				if (userslist.Substring(0, userslist.IndexOf("*")).ToLower().IndexOf("quabetix") < 0)
 				{
-					friendsHelper.Push(userslist.Substring((int)0, userslist.IndexOf("*")));
+					friendsHelper.Push(userslist.Substring(0, userslist.IndexOf("*")));
 				}
 				userslist = userslist.Substring(userslist.IndexOf("|") + 1);
 			}
 			friendconnected = false;
 			if (0 < friendsHelper.length)
 			{
-				string[] nicknameP = new string[friendsHelper.length]
-				;
-				string[] myidP = new string[friendsHelper.length]
-				;
+				string[] nicknameP = new string[friendsHelper.length];
+				string[] myidP = new string[friendsHelper.length];
 				n = 0;
 				while (n < friendsHelper.length)
 				{
-					string eachonlineP;
-					eachonlineP = friendsHelper[n] as string;
-					myidP[n] = eachonlineP.Substring((int)0, eachonlineP.IndexOf("#"));
+					string eachonlineP = friendsHelper[n] as string;
+					myidP[n] = eachonlineP.Substring(0, eachonlineP.IndexOf("#"));
 					nicknameP[n] = eachonlineP.Substring(eachonlineP.IndexOf("#") + 1);
 					if (GUIQuabetix.opponent == nicknameP[n])
 					{
@@ -448,14 +431,14 @@ public class ChessManager : MonoBehaviour
 				{
 					GUINavegation.chatLog = GUINavegation.chatLog + "\n" + GUIQuabetix.opponent + " is not online. Disconnecting...";
 					GUINavegation.showchat = true;
-					yield return new WaitForSeconds((float)2);
+					yield return new WaitForSeconds(2);
 					GUIQuabetix.invited = string.Empty;
 					GUIQuabetix.invitedby = string.Empty;
 					StartCoroutine_Auto(Logout());
 					GUINavegation.showchat = false;
 					WWW hs_delete = new WWW("http://chessroom.example/ChessRoom/deletegame.php?gameID=" + GUIQuabetix.gameID);
 					yield return hs_delete;
-					yield return new WaitForSeconds((float)2);
+					yield return new WaitForSeconds(2);
 					GUISettingss.chessEngine.Restart();
 					Application.LoadLevel("Settings");
 				}
@@ -466,16 +449,16 @@ public class ChessManager : MonoBehaviour
 			}
 			while (mssglist.Length > 1)
 			{
-				ttime = mssglist.Substring((int)0, mssglist.IndexOf("*"));
+				ttime = mssglist.Substring(0, mssglist.IndexOf("*"));
 				mssglist = mssglist.Substring(mssglist.IndexOf("*") + 1);
 				tsender = mssglist.Substring(mssglist.IndexOf("#") + 1, mssglist.IndexOf("*") - mssglist.IndexOf("#") - 1);
 				mssglist = mssglist.Substring(mssglist.IndexOf("*") + 1);
-				tmessage = mssglist.Substring((int)0, mssglist.IndexOf("|"));
+				tmessage = mssglist.Substring(0, mssglist.IndexOf("|"));
 				mssglist = mssglist.Substring(mssglist.IndexOf("|") + 1);
-				words = tmessage.Split(new char[] { " "[0] });
+				words = tmessage.Split(' ');
 				if (tsender == GUIQuabetix.opponent && tmessage.IndexOf("Game move from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1 && words.Length > 8)
 				{
-					tMoveMessage = words[8].Split(new char[]{'-'});
+					tMoveMessage = words[8].Split('-');
 					if (tMoveMessage.Length < 2 || string.IsNullOrEmpty(tMoveMessage[0]) || string.IsNullOrEmpty(tMoveMessage[1]))
 					{
 						continue;
@@ -503,12 +486,12 @@ public class ChessManager : MonoBehaviour
 				{
 					GUINavegation.chatLog = GUINavegation.chatLog + "\nGame terminated by " + GUIQuabetix.opponent + "\nDisconnecting...";
 					GUINavegation.showchat = true;
-					yield return new WaitForSeconds((float)2);
+					yield return new WaitForSeconds(2);
 					GUIQuabetix.invited = string.Empty;
 					GUIQuabetix.invitedby = string.Empty;
 					StartCoroutine_Auto(Logout());
 					GUINavegation.showchat = false;
-					yield return new WaitForSeconds((float)2);
+					yield return new WaitForSeconds(2);
 					GUISettingss.chessEngine.Restart();
 					Application.LoadLevel("Settings");
 				}
@@ -527,11 +510,11 @@ public class ChessManager : MonoBehaviour
 		form2.AddField("ajx_user", GUIQuabetix.userid);
 		form2.AddField("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
 		form2.AddField("ajx_last", GUIQuabetix.lastID);
-		form2.AddField("ajx_zone", (int)0);
-		form2.AddField("rnd", (int)36843314);
+		form2.AddField("ajx_zone", 0);
+		form2.AddField("rnd", 36843314);
 		form2.AddField("ajx_line", msg);
 		form2.AddField("ajx_lbiu", "000");
-		form2.AddField("ajx_lclr", (int)0);
+		form2.AddField("ajx_lclr", 0);
 		WWW hs_send = new WWW(GUIQuabetix.servername + "aroom.php", form2);
 		yield return hs_send;
 		if (!string.IsNullOrEmpty(hs_send.error))
