@@ -363,7 +363,7 @@ public class GUISettingss : MonoBehaviour {
 				
 				if(!GUIAbout.unlocked) GUI.enabled = false;
 				GUIQuabetix.username = GUI.TextField (new Rect (maxwidth*0.5f-200, maxheight*.5f-160, 200, 60), GUIQuabetix.username);
-				GUIQuabetix.password = GUI.PasswordField (new Rect (maxwidth*0.5f-200, maxheight*.5f-80, 200, 60), GUIQuabetix.password, "*"[0]);
+				GUIQuabetix.password = GUI.PasswordField (new Rect (maxwidth*0.5f-200, maxheight*.5f-80, 200, 60), GUIQuabetix.password, '*');
 				
 				
 				if(!GUIAbout.unlocked) GUI.enabled = true;
@@ -626,8 +626,5 @@ public class GUISettingss : MonoBehaviour {
 		if(player2 == "Player 2" || player2 == "플레이어 2" || player2 == "िखलाड़ी 2" || player2 == "٢ ﺐﻋﻼﻟا" || player2 == "Jugador 2" || player2 == "Spieler 2" || player2 == "Joueur 2" || player2 == "Giocatore 2" || player2 == "Jogador 2" || player2 == "玩家 2" || player2 == "プレイヤ 2" || player2 == "Игрок 2") 
 			player2 = LanguageManager.GetText("Player 2");
 	}
-	
-	
-	public virtual void Main(){}
 
 }
