@@ -3674,7 +3674,7 @@ public class ChessClassicEngine
                 if ((sanIter > -1) && (sanMoves[sanLength][sanIter] >= '1') && (sanMoves[sanLength][sanIter] <= '8'))
                 {
                     // A rank hint becomes its row times 10. For example '3' gives 100 - 30 = 70.
-                    rowCol += (sbyte)((sbyte)100 - (Convert.ToSByte(sanMoves[sanLength][sanIter].ToString()) * 10));
+                    rowCol += (sbyte)(100 - (Convert.ToSByte(sanMoves[sanLength][sanIter].ToString()) * 10));
                     sanIter--;
                 }
                 if ((sanIter > -1) && (sanMoves[sanLength][sanIter] >= 'a') && (sanMoves[sanLength][sanIter] <= 'h'))
