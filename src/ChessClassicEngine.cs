@@ -1159,7 +1159,7 @@ public class ChessClassicEngine
     }
     #endregion
     /// <summary>
-    /// calculate the chessboard 
+    /// Sets kingPosition to the name of the square at the index given.
     /// </summary>
     public void GetKingPosition(int kingPos)
     {
@@ -1721,11 +1721,11 @@ public class ChessClassicEngine
     {
         int x = (pfrom / 10);
         int y = (pfrom % 10);
-        moveFrom = ((char)(96 + y)) + (10 - x).ToString(); // equivalent to: forms Sqare string
+        moveFrom = ((char)(96 + y)) + (10 - x).ToString(); // forms the square name
 
         x = (pto / 10);
         y = (pto % 10);
-        moveTo = ((char)(96 + y)) + (10 - x).ToString(); // equivalent to: forms Sqare string
+        moveTo = ((char)(96 + y)) + (10 - x).ToString(); // forms the square name
         if (wKingCastle[2] && (pfrom == 98))
         {
             wKingCastle[2] = false;
