@@ -62,7 +62,7 @@ public class ChessManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		chessRepo = (ChessRepo)this.GetComponent(typeof(ChessRepo));
+		chessRepo = (ChessRepo)GetComponent(typeof(ChessRepo));
 		GUISettingss.gameReady = false;
 		if (null == GUISettingss.chessEngine)
 		{
@@ -100,7 +100,6 @@ public class ChessManager : MonoBehaviour
 		eulerAngles.y = 180;
 		rotation.eulerAngles = eulerAngles;
 		board.transform.rotation = rotation;
-		GameObject boardSquare = null;
 		Vector3 position = Vector3.zero;
 		for (iterI = 0; iterI < 8; iterI++)
 		{
@@ -109,7 +108,7 @@ public class ChessManager : MonoBehaviour
 				position.x = -4.9f + 1.4f * iterJ;
 				position.z = -4.9f + 1.4f * iterI;
 				position.y = 0.03f;
-				boardSquare = (GameObject)Instantiate((!GUISettingss.useDragDrop) ? squareSel : square, position, Quaternion.identity);
+				GameObject boardSquare = (GameObject)Instantiate((!GUISettingss.useDragDrop) ? squareSel : square, position, Quaternion.identity);
 				boardSquare.name = lettersCood[iterJ] + (iterI + 1).ToString();
 				boardSquare.transform.parent = transform;
 				CreatePieceAt(boardSquare.name, GUISettingss.chessEngine.GetPieceAt(iterJ, iterI));
@@ -118,11 +117,11 @@ public class ChessManager : MonoBehaviour
 		GUISettingss.gameReady = true;
 		if (GUISettingss.chessEngine.isAgainstComputer && GUISettingss.chessEngine.GameTurn.Contains("computer"))
 		{
-			StartCoroutine_Auto(StartComputer());
+			StartCoroutine(StartComputer());
 		}
 		if (2 == GUISettingss.selectionMode)
 		{
-			StartCoroutine_Auto(Beacon());
+			StartCoroutine(Beacon());
 			GUINavegation.gameStarted = true;
 		}
 		else
@@ -133,16 +132,16 @@ public class ChessManager : MonoBehaviour
 		{
 			if (!GUISettingss.chessEngine.GameTurn.Contains("computer"))
 			{
-				StartCoroutine_Auto(SpeakString("your turn " + ((!GUISettingss.chessEngine.myColor.Contains("hite")) ? GUISettingss.player1 : GUISettingss.player2)));
+				StartCoroutine(SpeakString("your turn " + ((!GUISettingss.chessEngine.myColor.Contains("hite")) ? GUISettingss.player1 : GUISettingss.player2)));
 			}
 		}
 		else if (1 == GUISettingss.selectionMode)
 		{
-			StartCoroutine_Auto(SpeakString("your turn " + ((!GUISettingss.chessEngine.GameTurn.Equals("black")) ? GUISettingss.player1 : GUISettingss.player2)));
+			StartCoroutine(SpeakString("your turn " + ((!GUISettingss.chessEngine.GameTurn.Equals("black")) ? GUISettingss.player1 : GUISettingss.player2)));
 		}
 		else if (2 == GUISettingss.selectionMode && GUISettingss.isMyTurn)
 		{
-			StartCoroutine_Auto(SpeakString("your turn " + GUIQuabetix.username));
+			StartCoroutine(SpeakString("your turn " + GUIQuabetix.username));
 		}
 		prevTurn = GUISettingss.chessEngine.GameTurn;
 	}
@@ -196,12 +195,12 @@ public class ChessManager : MonoBehaviour
 			{
 				if (!GUISettingss.chessEngine.GameTurn.Contains("computer"))
 				{
-					StartCoroutine_Auto(SpeakString("your turn " + ((!GUISettingss.chessEngine.myColor.Contains("hite")) ? GUISettingss.player1 : GUISettingss.player2)));
+					StartCoroutine(SpeakString("your turn " + ((!GUISettingss.chessEngine.myColor.Contains("hite")) ? GUISettingss.player1 : GUISettingss.player2)));
 				}
 			}
 			else if (1 == GUISettingss.selectionMode)
 			{
-				StartCoroutine_Auto(SpeakString("your turn " + ((!GUISettingss.chessEngine.GameTurn.Equals("black")) ? GUISettingss.player1 : GUISettingss.player2)));
+				StartCoroutine(SpeakString("your turn " + ((!GUISettingss.chessEngine.GameTurn.Equals("black")) ? GUISettingss.player1 : GUISettingss.player2)));
 			}
 			prevTurn = GUISettingss.chessEngine.GameTurn;
 		}
@@ -354,7 +353,7 @@ public class ChessManager : MonoBehaviour
 	{
 		if (2 == GUISettingss.selectionMode && GUIQuabetix.loggedin)
 		{
-			StartCoroutine_Auto(SendMsg("Game move from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent + " move = " + playMessage));
+			StartCoroutine(SendMsg("Game move from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent + " move = " + playMessage));
 		}
 	}
 
@@ -362,7 +361,7 @@ public class ChessManager : MonoBehaviour
 	{
 		while (GUIQuabetix.loggedin)
 		{
-			yield return StartCoroutine_Auto(Beam());
+			yield return StartCoroutine(Beam());
 			yield return new WaitForSeconds(2);
 		}
 	}
@@ -384,7 +383,7 @@ public class ChessManager : MonoBehaviour
 			yield return new WaitForSeconds(2);
 			GUIQuabetix.invited = string.Empty;
 			GUIQuabetix.invitedby = string.Empty;
-			StartCoroutine_Auto(Logout());
+			StartCoroutine(Logout());
 			GUINavegation.showchat = false;
 			WWW hs_delete = new WWW("http://chessroom.example/ChessRoom/deletegame.php?gameID=" + GUIQuabetix.gameID);
 			yield return hs_delete;
@@ -434,7 +433,7 @@ public class ChessManager : MonoBehaviour
 					yield return new WaitForSeconds(2);
 					GUIQuabetix.invited = string.Empty;
 					GUIQuabetix.invitedby = string.Empty;
-					StartCoroutine_Auto(Logout());
+					StartCoroutine(Logout());
 					GUINavegation.showchat = false;
 					WWW hs_delete = new WWW("http://chessroom.example/ChessRoom/deletegame.php?gameID=" + GUIQuabetix.gameID);
 					yield return hs_delete;
@@ -467,7 +466,7 @@ public class ChessManager : MonoBehaviour
 					if (!GUISettingss.isMyTurn)
 					{
 						GUISettingss.isMyTurn = true;
-						StartCoroutine_Auto(SpeakString("your turn " + GUIQuabetix.username));
+						StartCoroutine(SpeakString("your turn " + GUIQuabetix.username));
 					}
 				}
 				if (tsender == GUIQuabetix.opponent && tmessage.IndexOf("Send Surrender message from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username) > -1)
@@ -489,7 +488,7 @@ public class ChessManager : MonoBehaviour
 					yield return new WaitForSeconds(2);
 					GUIQuabetix.invited = string.Empty;
 					GUIQuabetix.invitedby = string.Empty;
-					StartCoroutine_Auto(Logout());
+					StartCoroutine(Logout());
 					GUINavegation.showchat = false;
 					yield return new WaitForSeconds(2);
 					GUISettingss.chessEngine.Restart();

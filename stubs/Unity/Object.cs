@@ -179,11 +179,6 @@ namespace UnityEngine
 			return coroutine;
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
 		public static void print(object message)
 		{
 			Debug.Log(message);
